@@ -42,5 +42,13 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         /// </summary>
         public bool IsLinkFile { get; set; }
 
+        /// <summary>
+        /// Gets whether the file at <see cref="AliasSourceFilePath"/> exists on disk.
+        /// </summary>
+        public bool AliasSourceFilePathExists
+        {
+            get { return System.IO.File.Exists(AliasSourceFilePath); }
+        }
+
     }
 }

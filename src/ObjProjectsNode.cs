@@ -121,7 +121,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             return new Guid[]{
                 typeof(GeneralPropertyPage).GUID,
                 typeof(AvrDeviceSettingsPage).GUID,
-                typeof(AvrDebugSettingsPage).GUID,
+                typeof(DebugSettingsPage).GUID,
                 typeof(AvrAdvancedSettingsPage).GUID
                 };
 
@@ -131,7 +131,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         {
             return new Guid[]{typeof(GeneralPropertyPage).GUID,
                 typeof(AvrDeviceSettingsPage).GUID,
-                typeof(AvrDebugSettingsPage).GUID,
+                typeof(DebugSettingsPage).GUID,
                 typeof(AvrAdvancedSettingsPage).GUID
             };
         }
@@ -438,7 +438,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             var t = new Thread(() =>
             {
                 var modifyObjectFile = new FileModificationDetectedUI();
-                modifyObjectFile.ShowModal(new MainWindow(_DTEMainWindow.HWnd));
+                modifyObjectFile.ShowModal(new MainWindow((int)_DTEMainWindow.HWnd));
                 ObjProjectsWatcher.IsChangeEventFired = false;
             });
             t.Start();
@@ -474,7 +474,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             if (cmdGroup == ObjProjectsMenus.GuidObjProjectsCmdSet)
             {
                 // Only the mapping command is handled here. Every other command goes to the base.
-                if (cmd == (uint)AddOutputFileMapping.ID)
+                if (cmd == (uint)ObjProjectsMenus.InvokeLaunchFileMapping)
                 {
                     InvokeFileReMapperDialog();
                     //Invalidate the GetParent node to refresh alias location data in tool tip.
@@ -508,7 +508,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
     [ProvideProjectFactory(typeof(ObjProjectsFactory), "ObjProjects", "Object Project Files (*.objproj);*.objproj;Legacy Object Projects Files(*.avrobjproj);*.avrobjproj", "objproj", "objproj;avrobjproj", @"ProjectTemplates", LanguageVsTemplate = "ObjProjects")]
     [ProvideMenuResource(1000, 1)]    
     [Microsoft.VisualStudio.Shell.ProvideObject(typeof(GeneralPropertyPage))]
-    [Microsoft.VisualStudio.Shell.ProvideObject(typeof(AvrDebugSettingsPage))]
+    [Microsoft.VisualStudio.Shell.ProvideObject(typeof(DebugSettingsPage))]
     [Microsoft.VisualStudio.Shell.ProvideObject(typeof(AvrDeviceSettingsPage))]
     [Microsoft.VisualStudio.Shell.ProvideObject(typeof(AvrAdvancedSettingsPage))]
     public sealed class ObjProjectsPackage : ProjectPackageEx
