@@ -241,6 +241,20 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             return new ObjProjectsConfigProvider(this);
         }
 
+        /// <summary>
+        /// Once the items are loaded, the node follows the IDE's main window and solution events
+        /// and starts its load-time services.
+        /// </summary>
+        protected override void Reload()
+        {
+            base.Reload();
+            EnvDTE.DTE dte = ATServiceProvider.GetService<Microsoft.VisualStudio.Shell.Interop.SDTE, EnvDTE.DTE>();
+            _DTEMainWindow = dte.MainWindow;
+            m_solutionEvents = dte.Events.SolutionEvents;
+            m_solutionEvents.Opened += OnSolutionOpened;
+            OnLoadInitialization();
+        }
+
         #region Debug Context Handling Methods
         /// <summary>
         /// The watcher goes first because it throws when the object file is missing. In that case
@@ -272,7 +286,9 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
         public override int Close()
         {
-            // The debug context is torn down before the base close runs.
+            // The watcher, read-only handler and debug context are torn down before the base close runs.
+            DisposeObjFileWathcer();
+            FinalizeFileReadOnlyHandler();
             ObjectFileDebugContext.DisposeDebugContext();
             return base.Close();
         }
@@ -496,6 +512,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             {
                 var objProjectRemapperView = new ObjProjectRemapperView(projMgr.ObjProjectFileMap);
                 objProjectRemapperView.ShowModal();
+                UpdateFileNodeMetadataFromMappingInfo();
             }
         }
 
@@ -536,6 +553,9 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             base.RegisterProjectFactory(new ObjProjectsFactory(this));
             base.Initialize();
             _fileChangeManager = new FileChangeManager(this);
+            _buildEvents = ATServiceProvider.GetService<Microsoft.VisualStudio.Shell.Interop.SDTE, EnvDTE.DTE>().Events.BuildEvents;
+            _buildEvents.OnBuildBegin += OnSolutionBuildBegin;
+            _buildEvents.OnBuildDone += OnSolutionBuildDone;
         }
 
         private void OnSolutionBuildBegin(EnvDTE.vsBuildScope Scope, EnvDTE.vsBuildAction Action)
@@ -555,6 +575,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         }
 
         private static FileChangeManager _fileChangeManager;
+        private EnvDTE.BuildEvents _buildEvents;
 
     }
     /// <summary>
