@@ -110,18 +110,6 @@ namespace Teltarex.Studio.Services
             services[serviceType] = service;
         }
 
-        public static object GetService(Guid serviceGuid)
-        {
-            foreach (KeyValuePair<Type, object> service in services)
-            {
-                if (service.Key.GUID == serviceGuid)
-                {
-                    return service.Value;
-                }
-            }
-            return null;
-        }
-
         public static TInterface GetService<TService, TInterface>() where TInterface : class
         {
             object service;
