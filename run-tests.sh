@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Installs what is missing (Debian's mono-devel, xvfb, xauth, gcc), builds src/, stubs/ and tests/,
+# Installs what is missing (Debian's mono-devel, xvfb, xauth, gcc), builds src/, stubs/, tests/ and the example,
 # and runs the tests under Mono in a virtual X display.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -15,6 +15,7 @@ if [ ${#need[@]} -gt 0 ]; then
 fi
 
 dotnet build tests/ObjProjects.Tests.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build examples/ObjProjectsHost -nologo -v q -clp:ErrorsOnly
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 

@@ -35,7 +35,7 @@ namespace ObjProjects.Tests
         {
             try
             {
-                return target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)
+                return target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                     .First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
             }
             catch (TargetInvocationException e)
