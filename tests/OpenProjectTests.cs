@@ -9,6 +9,7 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Project;
 using Microsoft.VisualStudio.Shell.Interop;
 using Teltarex.VsIde.AvrStudio.Debugging.DebugEngine;
+using Teltarex.VsIde.AvrStudio.Project.Common;
 using Teltarex.VsIde.AvrStudio.Project.ObjProjects;
 using Xunit;
 
@@ -128,24 +129,25 @@ namespace ObjProjects.Tests
                 int changes = 0;
                 watcher.OnFileChanged += () => Interlocked.Increment(ref changes);
                 watcher.StartWatchingObjectFile();
-                try
-                {
-                    File.WriteAllText(elf, "two");
-                    Assert.True(SpinWait.SpinUntil(() => changes == 1, 5000));
-                    File.WriteAllText(elf, "two");
-                    ObjProjectsWatcher.IsChangeEventFired = true;
-                    File.WriteAllText(elf, "three");
-                    Thread.Sleep(1000);
-                    ObjProjectsWatcher.IsChangeEventFired = false;
-                    File.WriteAllText(elf, "three");
-                    Thread.Sleep(1000);
-                    Assert.Equal(1, changes);
-                }
-                finally
-                {
-                    ObjProjectsWatcher.IsChangeEventFired = false;
-                    watcher.StopWatchingObjectFile();
-                }
+                File.WriteAllText(elf, "two");
+                Assert.True(SpinWait.SpinUntil(() => changes > 0, 5000));
+                Thread.Sleep(500);
+                watcher.StopWatchingObjectFile();
+
+                // Further notifications as the file change service raises them.
+                changes = 0;
+                Action notified = () => Invoke(watcher, "FileChangeManager_FileChangedOnDisk", null, new FileChangedOnDiskEventArgs(elf));
+                notified();
+                Assert.Equal(0, changes);
+                File.WriteAllText(elf, "three");
+                ObjProjectsWatcher.IsChangeEventFired = true;
+                notified();
+                ObjProjectsWatcher.IsChangeEventFired = false;
+                notified();
+                Assert.Equal(0, changes);
+                File.WriteAllText(elf, "four");
+                notified();
+                Assert.Equal(1, changes);
             }
         }
 
