@@ -54,7 +54,7 @@ namespace HostStandIns
         public int CreateSolution(string lpszLocation, string lpszName, uint grfCreateFlags)
         {
             Close(false);
-            fullName = Path.Combine(lpszLocation, lpszName + ".atsln");
+            fullName = Path.Combine(lpszLocation, lpszName + "." + Teltarex.VsIde.AvrStudio.Project.Management.AvrSolution.SolutionExtension);
             return VSConstants.S_OK;
         }
 

@@ -20,7 +20,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
 
     public static class AvrSolution
     {
-        public const string SolutionExtension = "atsln";
+        public const string SolutionExtension = "sln";
     }
 
     public class AvrProjectConfig

@@ -13,7 +13,7 @@ namespace Teltarex.VsIde.AvrStudio.Utils
 {
     public static class Branding
     {
-        public const string DisplayName = "AVR Studio";
+        public const string DisplayName = "AVR IDE";
     }
 
     public static class Installation

@@ -89,7 +89,7 @@ namespace Teltarex.Studio.Services
 
     public class StudioInfoService : IStudioInfoService
     {
-        public string DisplayName { get { return "AVR Studio"; } }
+        public string DisplayName { get { return Teltarex.VsIde.AvrStudio.Utils.Branding.DisplayName; } }
     }
 
     public static class ATServiceProvider
