@@ -36,7 +36,7 @@ namespace ObjProjects.Tests
         {
             try
             {
-                return target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+                return (target as Type ?? target.GetType()).GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
                     .First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
             }
             catch (TargetInvocationException e)
@@ -148,6 +148,39 @@ namespace ObjProjects.Tests
                 File.WriteAllText(elf, "four");
                 notified();
                 Assert.Equal(1, changes);
+            }
+        }
+
+        /// <summary>
+        /// The reload's steps before and after its recreation (which opens the WPF remapper): the
+        /// open project's settings and file map are read back, and the tool settings restored.
+        /// </summary>
+        [Fact]
+        public void ReloadReadsTheOpenProjectBack()
+        {
+            using (var dir = new TempDir())
+            {
+                CreationParameters created = CreationTests.Parameters(dir, dir.Elf(), true);
+                ObjProjectsNode node = Open(CreationTests.Create(created).ProjectFilePath);
+                try
+                {
+                    var parameters = (CreationParameters)Invoke(typeof(ObjProjectReloader), "GetCurrentProjectInfo");
+                    Assert.Equal(created.ObjectFilePath, parameters.ObjectFilePath);
+                    Assert.Equal("Blink", parameters.ProjectName);
+                    Assert.Equal(created.ProjectParentFolderLocation, parameters.ProjectParentFolderLocation);
+                    Assert.Equal("ATmega128", parameters.AVRDeviceName);
+                    Assert.Equal(created.FolderCreationPattern, parameters.FolderCreationPattern);
+                    Assert.True(parameters.IsLinkFile);
+                    Assert.Same(node.ObjProjectFileMap, Invoke(typeof(ObjProjectReloader), "GetCurrentObjectFileToDiskFileMapperDictionary"));
+
+                    parameters.AvrToolInterface = "JTAG";
+                    Invoke(typeof(ObjProjectReloader), "ResetToolInstanceInfo", parameters);
+                    Assert.Equal("JTAG", node.GetProjectProperty("avrtoolinterface"));
+                }
+                finally
+                {
+                    HostSolution.Instance.Close(false);
+                }
             }
         }
 

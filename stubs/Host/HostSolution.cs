@@ -111,7 +111,7 @@ namespace HostStandIns
 
         public int GetSolutionInfo(out string pbstrSolutionDirectory, out string pbstrSolutionFile, out string pbstrUserOptsFile)
         {
-            pbstrSolutionDirectory = Path.GetDirectoryName(fullName);
+            pbstrSolutionDirectory = fullName.Length == 0 ? string.Empty : Path.GetDirectoryName(fullName);
             pbstrSolutionFile = fullName;
             pbstrUserOptsFile = string.Empty;
             return VSConstants.S_OK;
