@@ -42,11 +42,9 @@ namespace HostStandIns
         public global::EnvDTE.Window ActiveWindow { get { throw new NotImplementedException(); } }
         public global::EnvDTE.vsDisplay DisplayMode { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
         public global::EnvDTE.Commands Commands { get { throw new NotImplementedException(); } }
-        // indexed property Properties as methods
         public global::EnvDTE.Properties get_Properties(string Category, string Page) { throw new NotImplementedException(); }
         public global::EnvDTE.SelectedItems SelectedItems { get { throw new NotImplementedException(); } }
         public string CommandLineArguments { get { throw new NotImplementedException(); } }
-        // indexed property IsOpenFile as methods
         public bool get_IsOpenFile(string ViewKind, string FileName) { throw new NotImplementedException(); }
         public global::EnvDTE.DTE DTE { get { throw new NotImplementedException(); } }
         public int LocaleID { get { throw new NotImplementedException(); } }
@@ -83,25 +81,18 @@ namespace HostStandIns
 
         // Members no job calls.
         public object GetObject(string Name) { throw new NotImplementedException(); }
-        // indexed property CommandBarEvents as methods
         public global::EnvDTE.CommandBarEvents get_CommandBarEvents(object CommandBarControl) { throw new NotImplementedException(); }
-        // indexed property CommandEvents as methods
         public global::EnvDTE.CommandEvents get_CommandEvents(string Guid, int ID) { throw new NotImplementedException(); }
         public global::EnvDTE.SelectionEvents SelectionEvents { get { throw new NotImplementedException(); } }
-        // indexed property WindowEvents as methods
         public global::EnvDTE.WindowEvents get_WindowEvents(global::EnvDTE.Window WindowFilter) { throw new NotImplementedException(); }
-        // indexed property OutputWindowEvents as methods
         public global::EnvDTE.OutputWindowEvents get_OutputWindowEvents(string Pane) { throw new NotImplementedException(); }
         public global::EnvDTE.FindEvents FindEvents { get { throw new NotImplementedException(); } }
-        // indexed property TaskListEvents as methods
         public global::EnvDTE.TaskListEvents get_TaskListEvents(string Filter) { throw new NotImplementedException(); }
         public global::EnvDTE.DTEEvents DTEEvents { get { throw new NotImplementedException(); } }
-        // indexed property DocumentEvents as methods
         public global::EnvDTE.DocumentEvents get_DocumentEvents(global::EnvDTE.Document Document) { throw new NotImplementedException(); }
         public global::EnvDTE.ProjectItemsEvents SolutionItemsEvents { get { throw new NotImplementedException(); } }
         public global::EnvDTE.ProjectItemsEvents MiscFilesEvents { get { throw new NotImplementedException(); } }
         public global::EnvDTE.DebuggerEvents DebuggerEvents { get { throw new NotImplementedException(); } }
-        // indexed property TextEditorEvents as methods
         public global::EnvDTE.TextEditorEvents get_TextEditorEvents(global::EnvDTE.TextDocument TextDocumentFilter) { throw new NotImplementedException(); }
     }
 
@@ -169,7 +160,6 @@ namespace HostStandIns
         public string Kind { get { throw new NotImplementedException(); } }
         public string ObjectKind { get { throw new NotImplementedException(); } }
         public object Object { get { throw new NotImplementedException(); } }
-        // indexed property DocumentData as methods
         public object get_DocumentData(string bstrWhichData) { throw new NotImplementedException(); }
         public global::EnvDTE.ProjectItem ProjectItem { get { throw new NotImplementedException(); } }
         public global::EnvDTE.Project Project { get { throw new NotImplementedException(); } }

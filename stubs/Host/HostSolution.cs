@@ -150,12 +150,10 @@ namespace HostStandIns
         public string FileName { get { throw new NotImplementedException(); } }
         public global::EnvDTE.Properties Properties { get { throw new NotImplementedException(); } }
         public bool IsDirty { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-        // indexed property TemplatePath as methods
         public string get_TemplatePath(string ProjectType) { throw new NotImplementedException(); }
         public bool Saved { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
         public global::EnvDTE.Globals Globals { get { throw new NotImplementedException(); } }
         public global::EnvDTE.AddIns AddIns { get { throw new NotImplementedException(); } }
-        // indexed property Extender as methods
         public object get_Extender(string ExtenderName) { throw new NotImplementedException(); }
         public object ExtenderNames { get { throw new NotImplementedException(); } }
         public string ExtenderCATID { get { throw new NotImplementedException(); } }
@@ -276,7 +274,6 @@ namespace HostStandIns
         public bool IsDirty { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
         public global::EnvDTE.ProjectItems ProjectItems { get { throw new NotImplementedException(); } }
         public string UniqueName { get { throw new NotImplementedException(); } }
-        // indexed property Extender as methods
         public bool Saved { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
         public global::EnvDTE.Globals Globals { get { throw new NotImplementedException(); } }
         public global::EnvDTE.ProjectItem ParentProjectItem { get { throw new NotImplementedException(); } }
