@@ -18,7 +18,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         public AvrProject(string projectContent)
         {
             document = XDocument.Parse(projectContent);
-            XElement guid = document.Root.Descendants().FirstOrDefault(e => e.Name.LocalName == "ProjectGuid");
+            XElement guid = ProjectGuid;
             if (guid != null)
             {
                 guid.Value = Guid.NewGuid().ToString("B").ToUpperInvariant();
@@ -27,11 +27,12 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
 
         public string ID
         {
-            get
-            {
-                XElement guid = document.Root.Descendants().FirstOrDefault(e => e.Name.LocalName == "ProjectGuid");
-                return guid == null ? string.Empty : guid.Value;
-            }
+            get { return ProjectGuid?.Value ?? string.Empty; }
+        }
+
+        private XElement ProjectGuid
+        {
+            get { return document.Root.Descendants().FirstOrDefault(e => e.Name.LocalName == "ProjectGuid"); }
         }
 
         /// <summary>Replaces each $name$ parameter of the template with its value.</summary>
@@ -104,11 +105,11 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management
         /// </summary>
         public string GetRootFolder(string file)
         {
-            if (pattern == RootFolderCreationPattern.ProjectWithSourceFileName)
-            {
-                return Path.GetPathRoot(Path.GetFullPath(file)).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
-            }
-            return (commonFolder ?? Path.GetDirectoryName(Path.GetFullPath(file))).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            string fullPath = Path.GetFullPath(file);
+            string root = pattern == RootFolderCreationPattern.ProjectWithSourceFileName
+                ? Path.GetPathRoot(fullPath)
+                : commonFolder ?? Path.GetDirectoryName(fullPath);
+            return root.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         }
 
         private static string CommonFolder(string first, string second)
