@@ -99,6 +99,30 @@ namespace ObjProjects.Tests
         }
 
         [Fact]
+        public void EachDwarfVersionAndEachToolGiveTheSameSources()
+        {
+            using (var dir = new TempDir())
+            {
+                Func<string, string, IEnumerable<string>> sources = (elf, tool) =>
+                {
+                    CreationParameters parameters = Parameters(dir, elf, false);
+                    parameters.AvrToolName = tool;
+                    var creator = new ObjProjectsCreator(parameters);
+                    Step(creator, "CreateProjectInfo");
+                    Step(creator, "GetProjectFilesFromObjectFile");
+                    return creator.ProjectInfo.ProjectFiles.OrderBy(f => f).ToList();
+                };
+                string dwarf4 = dir.Elf("app4.elf", 4);
+                string dwarf5 = dir.Elf("app5.elf", 5);
+
+                string[] expected = { Path.Combine(dir.Path, "src", "app", "main.c"), Path.Combine(dir.Path, "src", "lib", "add.c") };
+                Assert.Equal(expected.OrderBy(f => f), sources(dwarf4, "avrsimulator"));
+                Assert.Equal(expected.OrderBy(f => f), sources(dwarf5, "avrsimulator"));
+                Assert.Equal(expected.OrderBy(f => f), sources(dwarf5, "avrone"));
+            }
+        }
+
+        [Fact]
         public void LinkedProjectNamesTheSourcesWhereTheyAre()
         {
             using (var dir = new TempDir())

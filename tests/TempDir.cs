@@ -22,18 +22,18 @@ namespace ObjProjects.Tests
             return path;
         }
 
-        /// <summary>Builds an ELF with DWARF 4 line tables from two C files in two folders.</summary>
-        public string Elf()
+        /// <summary>Builds an ELF with DWARF line tables of the given version from two C files in two folders.</summary>
+        public string Elf(string name = "app.elf", int dwarfVersion = 4)
         {
             File("src/lib/add.c", "int add(int a, int b) { return a + b; }\n");
             File("src/app/main.c", "int add(int, int);\nint main(void) { return add(1, 2); }\n");
-            var gcc = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("gcc", "-g -gdwarf-4 src/app/main.c src/lib/add.c -o app.elf")
+            var gcc = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("gcc", "-g -gdwarf-" + dwarfVersion + " src/app/main.c src/lib/add.c -o " + name)
             {
                 WorkingDirectory = Path,
                 UseShellExecute = false
             });
             gcc.WaitForExit();
-            return System.IO.Path.Combine(Path, "app.elf");
+            return System.IO.Path.Combine(Path, name);
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 // Stand-in for the IDE's target service (Teltarex.VsIde.AvrStudio.Services.TargetService): the
-// known debug tools and their line-number service, which lists the source files an object file
-// records. The simulator's service reads them from an ELF file's DWARF line tables (versions 2-4).
+// debug tools the package names (the simulator and AVR ONE!) and their line-number service, which
+// lists the source files an object file records, read from an ELF file's DWARF line tables
+// (versions 2-5).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +27,11 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService
     {
         public List<KnownTool> GetTools()
         {
-            return new List<KnownTool> { new KnownTool(new ToolInfo(Teltarex.Studio.Services.Tool.ToolName.Simulator)) };
+            return new List<KnownTool>
+            {
+                new KnownTool(new ToolInfo(Teltarex.Studio.Services.Tool.ToolName.Simulator)),
+                new KnownTool(new ToolInfo(Teltarex.Studio.Services.Tool.ToolName.AvrOneBang))
+            };
         }
     }
 }
@@ -76,7 +81,9 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                 {
                     return;
                 }
-                Dictionary<long, string> compDirs = ReadCompilationDirectories(Contents(elf, ".debug_info"), Contents(elf, ".debug_abbrev"), Contents(elf, ".debug_str"));
+                byte[] lineStrings = Contents(elf, ".debug_line_str");
+                byte[] strings = Contents(elf, ".debug_str");
+                Dictionary<long, string> compDirs = ReadCompilationDirectories(Contents(elf, ".debug_info"), Contents(elf, ".debug_abbrev"), strings);
                 var seen = new HashSet<string>();
                 var reader = new DwarfReader(lines);
                 while (reader.Position < lines.Length)
@@ -85,25 +92,47 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                     bool is64;
                     long end = reader.ReadUnitLength(out is64);
                     int version = reader.ReadUInt16();
+                    if (version < 2 || version > 5)
+                    {
+                        reader.Position = end;
+                        continue;
+                    }
+                    reader.Position += version >= 5 ? 2 : 0; // address_size, segment_selector_size
                     reader.ReadOffset(is64); // header_length
                     reader.Position += version >= 4 ? 5 : 4; // instruction lengths, is_stmt, line_base, line_range
                     int opcodeBase = reader.ReadByte();
                     reader.Position += opcodeBase - 1;
-                    string compDir;
-                    compDirs.TryGetValue(unitOffset, out compDir);
-                    compDir = compDir ?? string.Empty;
-                    var includeDirs = new List<string>();
-                    for (string dir = reader.ReadString(); dir.Length > 0; dir = reader.ReadString())
+
+                    // Directories by the index the file entries give; from version 5 on, directory 0
+                    // is the compilation directory itself.
+                    List<string> dirs;
+                    List<KeyValuePair<long, string>> files;
+                    if (version >= 5)
                     {
-                        includeDirs.Add(dir);
+                        dirs = reader.ReadEntryTable(is64, lineStrings, strings).Select(entry => entry.Value).ToList();
+                        files = reader.ReadEntryTable(is64, lineStrings, strings);
                     }
-                    for (string name = reader.ReadString(); name.Length > 0; name = reader.ReadString())
+                    else
                     {
-                        long dirIndex = reader.ReadULeb128();
-                        reader.ReadULeb128(); // modification time
-                        reader.ReadULeb128(); // length
-                        string dir = dirIndex > 0 && dirIndex <= includeDirs.Count ? Path.Combine(compDir, includeDirs[(int)dirIndex - 1]) : compDir;
-                        string path = Path.Combine(dir, name);
+                        string compDir;
+                        compDirs.TryGetValue(unitOffset, out compDir);
+                        dirs = new List<string> { compDir ?? string.Empty };
+                        for (string dir = reader.ReadString(); dir.Length > 0; dir = reader.ReadString())
+                        {
+                            dirs.Add(dir);
+                        }
+                        files = new List<KeyValuePair<long, string>>();
+                        for (string name = reader.ReadString(); name.Length > 0; name = reader.ReadString())
+                        {
+                            files.Add(new KeyValuePair<long, string>(reader.ReadULeb128(), name));
+                            reader.ReadULeb128(); // modification time
+                            reader.ReadULeb128(); // length
+                        }
+                    }
+                    foreach (KeyValuePair<long, string> file in files)
+                    {
+                        string dir = file.Key > 0 && file.Key < dirs.Count ? Path.Combine(dirs[0], dirs[(int)file.Key]) : dirs[0];
+                        string path = Path.Combine(dir, file.Value);
                         if (seen.Add(path))
                         {
                             objectFileInfo.Add(new ObjectFileInfo { FileName = path });
@@ -134,6 +163,12 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                 bool is64;
                 long end = reader.ReadUnitLength(out is64);
                 int version = reader.ReadUInt16();
+                if (version < 2 || version > 4)
+                {
+                    // A version 5 line table names its compilation directory itself.
+                    reader.Position = end;
+                    continue;
+                }
                 long abbrevOffset = reader.ReadOffset(is64);
                 int addressSize = reader.ReadByte();
                 long code = reader.ReadULeb128();
@@ -246,6 +281,40 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
             return Encoding.UTF8.GetString(data, (int)start, (int)(Position++ - start));
         }
 
+        /// <summary>
+        /// Reads a version 5 directory or file table: its entry formats, then its entries, each as
+        /// its directory index and path.
+        /// </summary>
+        public List<KeyValuePair<long, string>> ReadEntryTable(bool is64, byte[] lineStrings, byte[] strings)
+        {
+            var formats = new List<long[]>();
+            for (int count = ReadByte(); count > 0; count--)
+            {
+                formats.Add(new[] { ReadULeb128(), ReadULeb128() });
+            }
+            var entries = new List<KeyValuePair<long, string>>();
+            for (long count = ReadULeb128(); count > 0; count--)
+            {
+                long dirIndex = 0;
+                string path = null;
+                foreach (long[] format in formats)
+                {
+                    object value = ReadForm(format[1], is64, 0, 5);
+                    if (format[0] == 1) // DW_LNCT_path
+                    {
+                        byte[] table = format[1] == 0x1f ? lineStrings : format[1] == 0x0e ? strings : null;
+                        path = table != null ? new DwarfReader(table) { Position = Convert.ToInt64(value) }.ReadString() : value as string;
+                    }
+                    else if (format[0] == 2) // DW_LNCT_directory_index
+                    {
+                        dirIndex = Convert.ToInt64(value);
+                    }
+                }
+                entries.Add(new KeyValuePair<long, string>(dirIndex, path));
+            }
+            return entries;
+        }
+
         /// <summary>Reads an attribute value of the given form: a number, a string or skipped bytes.</summary>
         public object ReadForm(long form, bool is64, int addressSize, int version)
         {
@@ -276,6 +345,8 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                 case 0x20: return ReadFixed(8);
                 case 0x16: return ReadForm(ReadULeb128(), is64, addressSize, version);
                 case 0x19: return 1L;
+                case 0x1e: Position += 16; return null;
+                case 0x1f: return ReadOffset(is64);
                 default: throw new InvalidDataException("Unsupported DWARF form 0x" + form.ToString("x"));
             }
         }
