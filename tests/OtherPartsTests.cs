@@ -107,6 +107,7 @@ namespace ObjProjects.Tests
                     var grid = Field<DataGridView>(form, "dgvRemapperGridView");
                     Assert.False(form.SetObjFileMapDictionary(map));
                     Assert.Equal(new[] { "fileFound", "fileNotFound" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+                    Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.IsAssignableFrom<System.Drawing.Image>(r.Cells[0].FormattedValue));
 
                     // A file picked in one row: its folder resolves the other rows' files of the same name.
                     OpenProjectTests.Invoke(form, "ResolveFilePathUsingParent", Path.Combine(dir.Path, "moved"));

@@ -35,12 +35,12 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
 
                 if (strValue == "fileFound")
                 {
-                    e.Value = Resources.tick;
+                    e.Value = Resources.tick.ToBitmap();
                 }
 
                 if (strValue == "fileNotFound")
                 {
-                    e.Value = Resources.warning;
+                    e.Value = Resources.warning.ToBitmap();
                 }
             }
         }
