@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using HostStandIns;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Project;
@@ -11,6 +12,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 using Teltarex.VsIde.AvrStudio.Debugging.DebugEngine;
 using Teltarex.VsIde.AvrStudio.Project.Common;
 using Teltarex.VsIde.AvrStudio.Project.ObjProjects;
+using Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -148,6 +150,36 @@ namespace ObjProjects.Tests
                 File.WriteAllText(elf, "four");
                 notified();
                 Assert.Equal(1, changes);
+            }
+        }
+
+        /// <summary>
+        /// The reload dialog as the watcher shows it: No (as Yes) reloads the project, whose
+        /// recreation stops at the WPF remapper here and leaves it unloaded; Cancel leaves it open.
+        /// </summary>
+        [Fact]
+        public void ReloadDialogReloadsUnlessCancelled()
+        {
+            using (var dir = new TempDir())
+            {
+                Open(CreationTests.Create(CreationTests.Parameters(dir, dir.Elf(), false)).ProjectFilePath);
+                try
+                {
+                    foreach (DialogResult answer in new[] { DialogResult.Cancel, DialogResult.No })
+                    {
+                        var shown = new Thread(() => new FileModificationDetectedUI().ShowModal());
+                        shown.Start();
+                        Form box = null;
+                        Assert.True(SpinWait.SpinUntil(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault()) != null, 5000));
+                        box.Invoke(new Action(() => box.DialogResult = answer));
+                        Assert.True(shown.Join(10000));
+                        Assert.Equal(answer == DialogResult.Cancel ? 1 : 0, HostSolution.Instance.Count);
+                    }
+                }
+                finally
+                {
+                    HostSolution.Instance.Close(false);
+                }
             }
         }
 

@@ -6,7 +6,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
 {
     /// <summary>
     /// Tells the user that the project's object file changed and offers to reload the project from
-    /// it; a reload during debugging starts debugging again.
+    /// it (Yes or No reloads, Cancel leaves it); a reload during debugging starts debugging again.
     /// </summary>
     public class FileModificationDetectedUI
     {
@@ -26,7 +26,8 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
             string message = string.Format(info, projectName, solutionName, "Debug File") + "\n\n" + Resources.FileModificationDetectedInfoOptions;
 
             DialogResult result = MessageBox.Show(owner, message, "Object File Modified", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-            if (result == DialogResult.Yes)
+            // Yes fixes all object projects, No the current one: the solution holds this one.
+            if (result == DialogResult.Yes || result == DialogResult.No)
             {
                 ObjProjectReloader.ReloadObjProject(isDebugging);
             }

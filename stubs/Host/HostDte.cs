@@ -116,27 +116,30 @@ namespace HostStandIns
         public event global::EnvDTE._dispSolutionEvents_ProjectRenamedEventHandler ProjectRenamed;
     }
 
-    /// <summary>Stand-in for the build events; the host raises them around a build.</summary>
+    /// <summary>Stand-in for the build events; no build runs here.</summary>
     public class HostBuildEvents : EnvDTE.BuildEvents
     {
         public event global::EnvDTE._dispBuildEvents_OnBuildBeginEventHandler OnBuildBegin;
         public event global::EnvDTE._dispBuildEvents_OnBuildDoneEventHandler OnBuildDone;
-
-        public void RaiseBuild(global::EnvDTE.vsBuildScope scope, global::EnvDTE.vsBuildAction action)
-        {
-            OnBuildBegin?.Invoke(scope, action);
-            OnBuildDone?.Invoke(scope, action);
-        }
 
         // Members no job calls.
         public event global::EnvDTE._dispBuildEvents_OnBuildProjConfigBeginEventHandler OnBuildProjConfigBegin;
         public event global::EnvDTE._dispBuildEvents_OnBuildProjConfigDoneEventHandler OnBuildProjConfigDone;
     }
 
-    /// <summary>Stand-in for the IDE main window; it has no native handle here.</summary>
+    /// <summary>Stand-in for the IDE main window: a hidden form, made when its handle is first read.</summary>
     public class HostWindow : EnvDTE.Window
     {
-        public IntPtr HWnd { get { return IntPtr.Zero; } }
+        private System.Windows.Forms.Form window;
+
+        public IntPtr HWnd
+        {
+            get
+            {
+                window = window ?? new System.Windows.Forms.Form();
+                return window.Handle;
+            }
+        }
 
         // Members no job calls.
         public void SetFocus() { throw new NotImplementedException(); }

@@ -72,7 +72,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management.ProjectBaseEx
         }
     }
 
-    /// <summary>Raises FileChangedOnDisk when an observed file is written.</summary>
+    /// <summary>Raises FileChangedOnDisk when an observed file is written, or another is renamed onto it.</summary>
     public class FileChangeManager
     {
         private readonly Dictionary<string, FileSystemWatcher> watchers = new Dictionary<string, FileSystemWatcher>(StringComparer.OrdinalIgnoreCase);
@@ -95,6 +95,14 @@ namespace Teltarex.VsIde.AvrStudio.Project.Management.ProjectBaseEx
             };
             watcher.Changed += (sender, e) => FileChangedOnDisk?.Invoke(this, new FileChangedOnDiskEventArgs(e.FullPath));
             watcher.Created += (sender, e) => FileChangedOnDisk?.Invoke(this, new FileChangedOnDiskEventArgs(e.FullPath));
+            watcher.Renamed += (sender, e) =>
+            {
+                // A build may write the file under another name and rename it over this one.
+                if (string.Equals(e.Name, watcher.Filter, StringComparison.OrdinalIgnoreCase))
+                {
+                    FileChangedOnDisk?.Invoke(this, new FileChangedOnDiskEventArgs(e.FullPath));
+                }
+            };
             watcher.EnableRaisingEvents = true;
             watchers[fileName] = watcher;
         }

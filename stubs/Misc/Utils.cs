@@ -105,16 +105,11 @@ namespace InternalServices
         public Microsoft.VisualStudio.Text.TextContentChangedEventArgs Contents { get; set; }
     }
 
-    /// <summary>The host's editor events; the host raises EditorCreated for each new editor.</summary>
+    /// <summary>The host's editor events; no editor opens here, so nothing raises EditorCreated.</summary>
     public static class EventsManager
     {
         public static event EventHandler<EditorCreatedEventArgs> EditorCreated;
         public static event EventHandler<EditorTextChangedEventArgs> EditorTextChanged;
-
-        public static void RaiseEditorCreated(EditorCreatedEventArgs args)
-        {
-            EditorCreated?.Invoke(null, args);
-        }
 
         public static void RaiseEditorTextChanged(EditorTextChangedEventArgs args)
         {

@@ -55,20 +55,16 @@ namespace Teltarex.Studio.Services
         string DisplayName { get; }
     }
 
-    /// <summary>Writes every status to the console; keeps the last one for the host to read.</summary>
+    /// <summary>Writes every status to the console.</summary>
     public class ConsoleStatusService : IStatusService
     {
-        public Status LastStatus { get; private set; }
-
         public void ReportStatus(Status status)
         {
-            LastStatus = status;
             Console.WriteLine("[{0}] {1}", status.Severity, status.Message);
         }
 
         public void ReportStatusInteractive(Status status)
         {
-            LastStatus = status;
             Console.WriteLine("[{0}] {1}: {2}", status.Severity, status.InteractiveMessageTitle, status.Message);
         }
     }
@@ -104,11 +100,6 @@ namespace Teltarex.Studio.Services
         public static IStatusService StatusService { get; set; } = new ConsoleStatusService();
         public static IDialogService DialogService { get; set; } = new DismissingDialogService();
         public static IStudioInfoService StudioInfoService { get; set; } = new StudioInfoService();
-
-        public static void RegisterService(Type serviceType, object service)
-        {
-            services[serviceType] = service;
-        }
 
         public static TInterface GetService<TService, TInterface>() where TInterface : class
         {
