@@ -115,10 +115,10 @@ namespace ObjProjects.Tests
                 string dwarf4 = dir.Elf("app4.elf", 4);
                 string dwarf5 = dir.Elf("app5.elf", 5);
 
-                string[] expected = { Path.Combine(dir.Path, "src", "app", "main.c"), Path.Combine(dir.Path, "src", "lib", "add.c") };
-                Assert.Equal(expected.OrderBy(f => f), sources(dwarf4, "avrsimulator"));
-                Assert.Equal(expected.OrderBy(f => f), sources(dwarf5, "avrsimulator"));
-                Assert.Equal(expected.OrderBy(f => f), sources(dwarf5, "avrone"));
+                string[] expected = { Path.Combine(dir.Path, "src", "app", "main.c"), Path.Combine(dir.Path, "src", "lib", "add.c") }; // sorted
+                Assert.Equal(expected, sources(dwarf4, "avrsimulator"));
+                Assert.Equal(expected, sources(dwarf5, "avrsimulator"));
+                Assert.Equal(expected, sources(dwarf5, "avrone"));
             }
         }
 

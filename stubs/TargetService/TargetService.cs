@@ -194,7 +194,7 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                     }
                     else if (attribute == 0x1b)
                     {
-                        compDir = form == 0x0e ? new DwarfReader(strings) { Position = Convert.ToInt64(value) }.ReadString() : value as string;
+                        compDir = DwarfReader.StringValue(form, value, strings, null);
                     }
                 }
                 if (stmtList >= 0)
@@ -302,8 +302,7 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                     object value = ReadForm(format[1], is64, 0, 5);
                     if (format[0] == 1) // DW_LNCT_path
                     {
-                        byte[] table = format[1] == 0x1f ? lineStrings : format[1] == 0x0e ? strings : null;
-                        path = table != null ? new DwarfReader(table) { Position = Convert.ToInt64(value) }.ReadString() : value as string;
+                        path = StringValue(format[1], value, strings, lineStrings);
                     }
                     else if (format[0] == 2) // DW_LNCT_directory_index
                     {
@@ -313,6 +312,16 @@ namespace Teltarex.VsIde.AvrStudio.Services.TargetService.TCF.Services
                 entries.Add(new KeyValuePair<long, string>(dirIndex, path));
             }
             return entries;
+        }
+
+        /// <summary>
+        /// A string value's text: inline, or at its offset into .debug_str (strp) or
+        /// .debug_line_str (line_strp).
+        /// </summary>
+        public static string StringValue(long form, object value, byte[] strings, byte[] lineStrings)
+        {
+            byte[] table = form == 0x0e ? strings : form == 0x1f ? lineStrings : null;
+            return table != null ? new DwarfReader(table) { Position = Convert.ToInt64(value) }.ReadString() : value as string;
         }
 
         /// <summary>Reads an attribute value of the given form: a number, a string or skipped bytes.</summary>
