@@ -170,8 +170,8 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         }
 
         /// <summary>
-        /// Depth-first search over nested project items with an exact, case-sensitive name match.
-        /// filePresent stops further iteration once it is set.
+        /// Depth-first search over nested project items and the projects in solution folders, with
+        /// an exact, case-sensitive name match. filePresent stops further iteration once it is set.
         /// </summary>
         private void CheckWhetherFilePresentInProject(EnvDTE.ProjectItems projectItems, string fileName, ref bool filePresent)
         {
@@ -190,6 +190,13 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 if (item.ProjectItems != null && item.ProjectItems.Count > 0)
                 {
                     CheckWhetherFilePresentInProject(item.ProjectItems, fileName, ref filePresent);
+                }
+
+                // A project inside a solution folder is an item's sub-project; obj projects are
+                // skipped as at the top level.
+                if (item.SubProject != null && item.SubProject.Kind != "{606cd3bc-00dd-421a-8ec3-d232dbeb2464}" && item.SubProject.ProjectItems != null)
+                {
+                    CheckWhetherFilePresentInProject(item.SubProject.ProjectItems, fileName, ref filePresent);
                 }
             }
         }

@@ -33,10 +33,10 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             int i = 0;  // counter for input drive file
             int j = -1;  // counter for result ( -1 ; means value is empty )
 
-            // Build common part 
+            // Build common part, ignoring letter case as Windows paths do
             for (; i < goldStandard.Length && i < relativeFile.Length; ++i)
             {
-                if (goldStandard[i] != relativeFile[i])
+                if (char.ToLowerInvariant(goldStandard[i]) != char.ToLowerInvariant(relativeFile[i]))
                 {
                     break;
                 }

@@ -47,9 +47,8 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
                     //3. recreate project
                     ObjProjectsCreator recreator = new ObjProjectsCreator(creationParameters);
-                    // If GetCurrentProjectInfo failed it returned null, and the map may also be
-                    // null here; any exception from the recreator is caught below and reported to
-                    // the user.
+                    // The map may be null here; any exception from the recreator is caught below
+                    // and reported to the user.
                     recreator.ReCreateObjProject(objFileToDiskFileMapperDictionary);
 
                     // 103. reload project
@@ -184,8 +183,8 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         }
 
         /// <summary>
-        /// Returns null if anything throws. If the last loaded project is not an ObjProjectsNode,
-        /// it returns parameters with every field unset.
+        /// Throws if anything fails. If the last loaded project is not an ObjProjectsNode, it
+        /// returns parameters with every field unset.
         /// </summary>
         private static CreationParameters GetCurrentProjectInfo()
         {
@@ -199,7 +198,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 solution.GetSolutionInfo(out project, out provname, out slnfile);
 
                 // Keeps the last project in LoadedProjects. If the list is empty, vsProject stays
-                // null and the next call throws, which makes this method return null.
+                // null and the next call throws.
                 foreach (var obj in ObjProjectUtilities.LoadedProjects)
                 {
                     vsProject = obj;
@@ -224,8 +223,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                     creationParameters.ObjectFilePath = System.IO.Path.Combine(objFileFolder, objFileName);
 
                     string pattern = node.GetProjectProperty("RootFolderCreationPattern");
-                    // Parsing ignores case; an empty or unknown pattern throws, and the whole
-                    // method then returns null.
+                    // Parsing ignores case; an empty or unknown pattern throws.
                     creationParameters.FolderCreationPattern = (Management.RootFolderCreationPattern)Enum.Parse(typeof(Management.RootFolderCreationPattern), pattern, true);
 
                     // Convert.ToBoolean gives false for a null string and throws on text other
@@ -256,11 +254,14 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
                     creationParameters.BootSegment = node.GetProjectProperty("BootSegment");
                     creationParameters.ResetRule = node.GetProjectProperty("ResetRule");
+                    creationParameters.RamSnippetAddress = node.GetProjectProperty("RamSnippetAddress");
+                    creationParameters.ProgFlashFromRam = node.GetProjectProperty("ProgFlashFromRam");
                 }
             }
             catch
             {
-                return null;
+                // Reported by the caller before anything is unloaded.
+                throw;
             }
 
             return creationParameters;

@@ -24,8 +24,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
         /// <summary>
         /// Builds a flat tree in which every file and every folder is a direct child of the root,
-        /// and folders are created empty; a folder appears once per file in it, because the folder
-        /// list here is a List and keeps duplicates.
+        /// and folders are created empty; each folder appears once.
         /// </summary>
         public static SourceTree ConstructSourceTree(IList<string> projectFiles)
         {
@@ -291,7 +290,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 if (relPath.Contains('\\'))
                 {
                     var folderRelPath = fileInfo.DirectoryName.Substring(rootDir.Length + 1, fileInfo.DirectoryName.Length - rootDir.Length - 1);
-                    if (!string.IsNullOrEmpty(folderRelPath))
+                    if (!string.IsNullOrEmpty(folderRelPath) && !lstRelativeFolderNames.Contains(folderRelPath))
                     {
                         lstRelativeFolderNames.Add(folderRelPath);
                     }
@@ -313,12 +312,11 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             {
                 var fileInfo = new FileInfo(fileName);
                 var rootPath = fileInfo.DirectoryName;
-                // Keeps the shortest directory name, not a common prefix, so files in sibling
-                // folders of equal depth are not under the chosen root and the substring cut in
-                // the relative names then produces wrong text.
-                if (rootPath.Length < rootDir.Length)
+                // Shortens the root, a folder at a time, until this file's folder lies in it, so
+                // the root is the folder common to all files (a drive root becomes "C:").
+                while (rootDir.Length > 0 && !(rootPath + Path.DirectorySeparatorChar).StartsWith(rootDir + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                 {
-                    rootDir = rootPath;
+                    rootDir = rootDir.Substring(0, Math.Max(rootDir.LastIndexOf(Path.DirectorySeparatorChar), 0));
                 }
             }
             return rootDir;

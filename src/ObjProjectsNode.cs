@@ -457,14 +457,16 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 modifyObjectFile.ShowModal(new MainWindow((int)_DTEMainWindow.HWnd));
                 ObjProjectsWatcher.IsChangeEventFired = false;
             });
+            // Modal UI needs a single-threaded apartment.
+            t.SetApartmentState(ApartmentState.STA);
             t.Start();
         }
         #endregion
 
         /// <summary>
         /// Every command in the object-project command set is reported enabled. Command 1150 of the
-        /// other group is reported supported but invisible, which hides it. Anything else returns
-        /// S_OK with the result untouched instead of going to the base.
+        /// other group is reported supported but invisible, which hides it. Anything else goes to
+        /// the base.
         /// </summary>
         protected override int QueryStatusOnNode(Guid cmdGroup, uint cmd, IntPtr pCmdText, ref QueryStatusResult result)
         {
@@ -481,7 +483,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 result |= QueryStatusResult.INVISIBLE;
                 return VSConstants.S_OK;
             }
-            return VSConstants.S_OK;
+            return base.QueryStatusOnNode(cmdGroup, cmd, pCmdText, ref result);
         }
 
         protected override int ExecCommandOnNode(Guid cmdGroup, uint cmd,

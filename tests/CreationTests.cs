@@ -190,6 +190,10 @@ namespace ObjProjects.Tests
                     Assert.Equal(expected, info.ObjectFileToDiskFileMapper[main].RelativeSourceFilePathInProject);
                     Assert.Equal(Path.Combine(dir.Path, "project", expected), info.ObjectFileToDiskFileMapper[main].AbsoluteSourceFilePathInProject);
                 }
+
+                // The tree from a list of files names them from their common folder.
+                Assert.Equal(new[] { Path.Combine("app", "main.c"), Path.Combine("lib", "add.c") },
+                    ObjProjectUtilities.ConstructSourceTree(new[] { main, add }).Nodes.Select(node => node.RelativePath));
             }
         }
 

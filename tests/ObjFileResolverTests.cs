@@ -15,6 +15,8 @@ namespace ObjProjects.Tests
                 string alias = dir.Path.Replace('/', '\\') + @"\new\sub";
 
                 Assert.Equal(dir.Path.Replace('/', '\\') + @"\new\src\a.c", ObjFileResolver.Resolve(@"\build\proj\sub", alias, @"\build\proj\src\a.c"));
+                // The object file may record the folders in another letter case.
+                Assert.Equal(dir.Path.Replace('/', '\\') + @"\new\src\a.c", ObjFileResolver.Resolve(@"\Build\Proj\sub", alias, @"\build\proj\src\a.c"));
                 Assert.Equal(string.Empty, ObjFileResolver.Resolve(@"\build\proj\sub", alias, @"\build\proj\src\missing.c"));
                 Assert.Equal(string.Empty, ObjFileResolver.Resolve(@"\a\b\c\d\e", @"C:\x\new", @"\a\x.c"));
             }

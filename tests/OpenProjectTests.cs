@@ -154,25 +154,27 @@ namespace ObjProjects.Tests
         }
 
         /// <summary>
-        /// The reload dialog as the watcher shows it: No (as Yes) reloads the project, whose
-        /// recreation stops at the WPF remapper here and leaves it unloaded; Cancel leaves it open.
+        /// The object file changes on disk: the watcher shows the reload dialog on a thread of its
+        /// own. No (as Yes) reloads the project, whose recreation stops at the WPF remapper here
+        /// and leaves it unloaded; Cancel leaves it open.
         /// </summary>
         [Fact]
         public void ReloadDialogReloadsUnlessCancelled()
         {
             using (var dir = new TempDir())
             {
-                Open(CreationTests.Create(CreationTests.Parameters(dir, dir.Elf(), false)).ProjectFilePath);
+                string elf = dir.Elf();
+                Open(CreationTests.Create(CreationTests.Parameters(dir, elf, false)).ProjectFilePath);
                 try
                 {
                     foreach (DialogResult answer in new[] { DialogResult.Cancel, DialogResult.No })
                     {
-                        var shown = new Thread(() => new FileModificationDetectedUI().ShowModal());
-                        shown.Start();
+                        File.AppendAllText(elf, "\0");
                         Form box = null;
                         Assert.True(SpinWait.SpinUntil(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault()) != null, 5000));
+                        Assert.Equal(ApartmentState.STA, box.Invoke(new Func<ApartmentState>(() => Thread.CurrentThread.GetApartmentState())));
                         box.Invoke(new Action(() => box.DialogResult = answer));
-                        Assert.True(shown.Join(10000));
+                        Assert.True(SpinWait.SpinUntil(() => !ObjProjectsWatcher.IsChangeEventFired, 10000));
                         Assert.Equal(answer == DialogResult.Cancel ? 1 : 0, HostSolution.Instance.Count);
                     }
                 }
@@ -196,7 +198,11 @@ namespace ObjProjects.Tests
                 ObjProjectsNode node = Open(CreationTests.Create(created).ProjectFilePath);
                 try
                 {
+                    node.SetProjectProperty("RamSnippetAddress", "0x200");
+                    node.SetProjectProperty("ProgFlashFromRam", "true");
                     var parameters = (CreationParameters)Invoke(typeof(ObjProjectReloader), "GetCurrentProjectInfo");
+                    Assert.Equal("0x200", parameters.RamSnippetAddress);
+                    Assert.Equal("true", parameters.ProgFlashFromRam);
                     Assert.Equal(created.ObjectFilePath, parameters.ObjectFilePath);
                     Assert.Equal("Blink", parameters.ProjectName);
                     Assert.Equal(created.ProjectParentFolderLocation, parameters.ProjectParentFolderLocation);
@@ -234,6 +240,8 @@ namespace ObjProjects.Tests
                     Assert.Equal(QueryStatusResult.SUPPORTED | QueryStatusResult.ENABLED, result);
                     Assert.Equal(VSConstants.S_OK, QueryStatus(node, new Guid("2f423780-2df0-4fcc-83a2-538941037ae1"), 1150u, out result));
                     Assert.Equal(QueryStatusResult.SUPPORTED | QueryStatusResult.INVISIBLE, result);
+                    // A standard command (Save) goes to the base, which does not support it here.
+                    Assert.NotEqual(VSConstants.S_OK, QueryStatus(node, VSConstants.GUID_VSStandardCommandSet97, (uint)VSConstants.VSStd97CmdID.Save, out result));
 
                     // 0x112 opens the remapper view, a WPF window that cannot load here; another id goes to the base.
                     Exception e = Assert.ThrowsAny<Exception>(() => Invoke(node, "ExecCommandOnNode", CommandSet, 0x112u, 0u, IntPtr.Zero, IntPtr.Zero));

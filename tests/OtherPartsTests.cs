@@ -109,14 +109,14 @@ namespace ObjProjects.Tests
                     Assert.Equal(new[] { "fileFound", "fileNotFound" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
                     Assert.All(grid.Rows.Cast<DataGridViewRow>(), r => Assert.IsAssignableFrom<System.Drawing.Image>(r.Cells[0].FormattedValue));
 
-                    // A file picked in one row: its folder resolves the other rows' files of the same name.
+                    form.ResolveFilePath("/build/b.c");
+                    Assert.Equal("/build/b.c", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
+
+                    // A file picked in one row: its folder resolves the other entries' files of the same name.
                     OpenProjectTests.Invoke(form, "ResolveFilePathUsingParent", Path.Combine(dir.Path, "moved"));
                     Assert.Equal(Path.Combine(dir.Path, "moved", "b.c"), map["/build/b.c"].AliasSourceFilePath);
                     Assert.False(map["/build/b.c"].ShouldRemapFile);
-                    Assert.Equal("fileFound", grid.Rows[1].Cells[0].Value);
-
-                    form.ResolveFilePath("/build/b.c");
-                    Assert.Equal("/build/b.c", grid.Rows.Cast<DataGridViewRow>().Single().Cells[1].Value);
+                    Assert.Equal("fileFound", grid.Rows[0].Cells[0].Value);
 
                     OpenProjectTests.Invoke(form, "btnFinish_Click", form, EventArgs.Empty);
                     Assert.True(File.Exists(Path.Combine(dir.Path, "project", "a.c")));

@@ -85,6 +85,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
                     // marked for remapping.
                     ResolveFilePathUsingParent(strParentPath);
                 }
+                dlgOpenFile.Dispose();
             }       
         }
 
@@ -163,6 +164,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
             {
                 boolRetVal = false;
             }
+            folderBrowseDialog.Dispose();
 
             return boolRetVal;
 
@@ -170,9 +172,6 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
 
         private void ResolveFilePathUsingParent(string strParentPath)
         {
-            // The row counter assumes grid rows are in dictionary order, which holds only while
-            // the grid was filled from this dictionary in full.
-            int nLineCounter = 0;
             foreach (KeyValuePair<string, ObjProjFileMapperInfo> CurrItem in ObjectFileToDiskFileMapper)
             {
                 ObjProjFileMapperInfo rMapInfo = CurrItem.Value;
@@ -186,10 +185,17 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
                     {
                         rMapInfo.AliasSourceFilePath = strTempPath;
                         rMapInfo.ShouldRemapFile = false;
-                        UpdateGridInformation(nLineCounter, strTempPath);
+                        // The grid may show only some entries, so the row is found by its
+                        // original path (column 1).
+                        foreach (DataGridViewRow row in dgvRemapperGridView.Rows)
+                        {
+                            if (rMapInfo.OrginalFilePathRecordedInObjectFile.Equals(row.Cells[1].Value))
+                            {
+                                UpdateGridInformation(row.Index, strTempPath);
+                            }
+                        }
                     }
                 }
-                nLineCounter++;
             }
         }
 

@@ -143,7 +143,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.ViewModel
                 {
                     string aliasDir = Path.GetDirectoryName(_fileMapperItem.OrginalFilePath);
                     string originalDir = Path.GetDirectoryName(_fileMapperItem.AliasFilePath);
-                    if (originalDir != null || Path.IsPathRooted(originalDir))
+                    if (originalDir != null && Path.IsPathRooted(originalDir))
                     {
                         item.ResolveAliasPath(aliasDir, originalDir);
                     }
