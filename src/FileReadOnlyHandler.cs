@@ -22,6 +22,12 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
     public class FileReadOnlyHandler
     {
         /// <summary>
+        /// The obj project factory GUID in lower case, the same value as
+        /// GuidList.GuidObjProjFactoryString.
+        /// </summary>
+        private const string ObjProjectKind = "{606cd3bc-00dd-421a-8ec3-d232dbeb2464}";
+
+        /// <summary>
         /// Gets or sets the VisualStudio services provider
         /// </summary>
         public IServiceProvider Site { get; set; }
@@ -68,10 +74,8 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                     {
                         EnvDTE.Project solutionProject = dte.Solution.Projects.Item(projectIndex);
 
-                        // Obj projects themselves are skipped: the project factory GUID is
-                        // compared in lower case, the same value as
-                        // GuidList.GuidObjProjFactoryString.
-                        if (solutionProject.Kind != "{606cd3bc-00dd-421a-8ec3-d232dbeb2464}" && "{Teltarex.VsIde.AvrStudio.Project.ObjProjects.ObjProjectsNode}" != solutionProject.Object.GetType().ToString())
+                        // Obj projects themselves are skipped.
+                        if (solutionProject.Kind != ObjProjectKind && "{Teltarex.VsIde.AvrStudio.Project.ObjProjects.ObjProjectsNode}" != solutionProject.Object.GetType().ToString())
                         {
                             bool filePresent = false;
                             EnvDTE.ProjectItems projectItems = solutionProject.ProjectItems;
@@ -194,7 +198,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
                 // A project inside a solution folder is an item's sub-project; obj projects are
                 // skipped as at the top level.
-                if (item.SubProject != null && item.SubProject.Kind != "{606cd3bc-00dd-421a-8ec3-d232dbeb2464}" && item.SubProject.ProjectItems != null)
+                if (item.SubProject != null && item.SubProject.Kind != ObjProjectKind && item.SubProject.ProjectItems != null)
                 {
                     CheckWhetherFilePresentInProject(item.SubProject.ProjectItems, fileName, ref filePresent);
                 }
