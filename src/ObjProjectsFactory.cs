@@ -9,7 +9,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
     /// <summary>
     /// This class is responsible for creating the ObjProjectsNode instance
     /// </summary>
-    [Guid("606CD3BC-00DD-421A-8EC3-D232DBEB2464")]
+    [Guid(GuidList.GuidObjProjFactoryString)]
     class ObjProjectsFactory : ProjectFactoryEx
     {
         private ObjProjectsPackage package;

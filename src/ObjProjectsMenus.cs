@@ -7,7 +7,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
     {
         #region ObjProject Node Commands
 
-        internal static readonly Guid GuidObjProjectsCmdSet = new Guid("61B5AA1B-2668-42EC-BC71-4E141CE121AA");
+        internal static readonly Guid GuidObjProjectsCmdSet = GuidList.GuidObjProjCmdSet;
         internal static readonly CommandID CommandInvokeFolderRemapping = new CommandID(ObjProjectsMenus.GuidObjProjectsCmdSet, InvokeFolderRemappingId);
         internal static readonly CommandID CommandInvokeLaunchFileMapping = new CommandID(ObjProjectsMenus.GuidObjProjectsCmdSet, InvokeLaunchFileMapping);
 

@@ -520,7 +520,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
     }
 
-    [Guid("5f937198-b7ed-4d9c-af7b-084765938652")]
+    [Guid(GuidList.GuidObjProjPkgString)]
     [ProvideLoadKey("Standard", "1.0", "AVR Studio Object File Debug Project", "Teltarex Corporation", 104)]
     [InstalledProductRegistration("#110", "#112", "1.0", IconResourceID = 400)]
     [PackageRegistration(UseManagedResourcesOnly = true)]
