@@ -308,8 +308,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 throw new System.Exception(Resources.CouldNotAddprojectToSolution);
             }
 
-            // The flag value 32 is passed to the save call as it stands.
-            if (solution.SaveSolutionElement(32u, null, 0) !=
+            if (solution.SaveSolutionElement((uint)Microsoft.VisualStudio.Shell.Interop.__VSSLNSAVEOPTIONS.SLNSAVEOPT_ForceSave, null, 0) !=
                 Microsoft.VisualStudio.VSConstants.S_OK)
             {
                 //saving the solution failed
