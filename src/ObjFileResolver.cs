@@ -56,7 +56,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
             // Build rest part
             ret = relativeFile.Substring(j + 1); // j=0 -> nothing is added;
-            string test = goldStandard.Substring(0, j);
+            string commonPart = goldStandard.Substring(0, j);
 
             // j-1  because a file should also have only empty space at the end
             int lastSlashIndex = goldStandard.LastIndexOf('\\');
@@ -65,7 +65,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 goldStandard = goldStandard.Substring(0, lastSlashIndex);
                 // Each folder stripped from gold above the common root adds one "..\" to the
                 // result.
-                while (goldStandard != test)
+                while (goldStandard != commonPart)
                 {
                     lastSlashIndex = goldStandard.LastIndexOf('\\');
                     if (lastSlashIndex >= 0)
@@ -121,12 +121,12 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
             //previous folder check is complete now form the path
 
-            string aFilePriorityPath = aliasDir.Substring(0, lastSlashIndex + 1) + fileRelativePath.Substring(i);
+            string resolvedFilePath = aliasDir.Substring(0, lastSlashIndex + 1) + fileRelativePath.Substring(i);
             // Only a path that exists is returned; otherwise the result is empty, the same as "not
             // resolvable".
-            if (File.Exists(aFilePriorityPath))
+            if (File.Exists(resolvedFilePath))
             {
-                return aFilePriorityPath;
+                return resolvedFilePath;
             }
             else
             {

@@ -23,11 +23,11 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         /// Shared lock object, so two reload requests never run the unload, recreate and reload
         /// steps at the same time.
         /// </summary>
-        private static readonly object CurrentInstance = new object();
+        private static readonly object ReloadLock = new object();
 
         public static void ReloadObjProject(bool startDebugging= false)
         {
-            lock(CurrentInstance)
+            lock(ReloadLock)
             {
                 // Settings and the file map are read before the unload, because both are taken
                 // from the loaded project node, which is gone once it is unloaded.

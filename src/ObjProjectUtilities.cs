@@ -175,11 +175,11 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 var relFilePath = ComputeRelativeFileNameFromRootDirectory(absPathOfObjFile, rootDir);
                 if (relFilePath.Contains('\\'))
                 {
-                    var lstPathParts = Path.GetDirectoryName(absPathOfObjFile);
+                    var directoryName = Path.GetDirectoryName(absPathOfObjFile);
                     // The end index comes from the directory name but the text is taken from the
                     // full file path, so the result is the folder part after the root and may
                     // start with '\', which is stripped below.
-                    var folderRelPath = absPathOfObjFile.Substring(rootDir.Length, lstPathParts.Length - rootDir.Length);
+                    var folderRelPath = absPathOfObjFile.Substring(rootDir.Length, directoryName.Length - rootDir.Length);
                     if (!string.IsNullOrEmpty(folderRelPath))
                     {
                         //Remove heading '\' if present

@@ -194,7 +194,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
             this.Name = "ObjFilePathRemapperUI";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "AVR Object File Path Re-Mapper Wizard";
-            this.Load += new System.EventHandler(this.ObjjFilePathRemapper_Load);
+            this.Load += new System.EventHandler(this.ObjFilePathRemapper_Load);
             this.tlpnlMainForm.ResumeLayout(false);
             this.gbRemapperInformation.ResumeLayout(false);
             this.gbRemapperGridView.ResumeLayout(false);

@@ -19,7 +19,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
             InitializeComponent();        
         }
 
-        private void ObjjFilePathRemapper_Load(object sender, EventArgs e)
+        private void ObjFilePathRemapper_Load(object sender, EventArgs e)
         {
             rtbRemapperInformation.Text = Resources.InstructionsForFileRemapperDialog;
         }
@@ -118,7 +118,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
         /// <summary>
         /// Returns false when the user cancels the folder dialog, leaving the grid unchanged.
         /// </summary>
-        public bool ResolveFolderPath(string _absoluteFolderPath)
+        public bool ResolveFolderPath(string absoluteFolderPath)
         {
             bool boolRetVal = false;
 
@@ -139,14 +139,14 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.UI
                     ObjProjFileMapperInfo currUserCtrl = CurrItem.Value;
                     string strOrgFilePath = CurrItem.Key;
 
-                    if (strOrgFilePath.Contains(_absoluteFolderPath))
+                    if (strOrgFilePath.Contains(absoluteFolderPath))
                     {
                         // The tail after the last match of the folder text, starting one character
                         // before its end, is joined to the chosen folder. For "C:\src\app\main.c"
                         // and "\app\", the tail is "\main.c", which gives "D:\new\main.c".
-                        int index = strOrgFilePath.LastIndexOf(_absoluteFolderPath);
+                        int index = strOrgFilePath.LastIndexOf(absoluteFolderPath);
                         string strBasePathOfFolder = strOrgFilePath.Substring(0, index);
-                        strBasePathOfFolder += _absoluteFolderPath;
+                        strBasePathOfFolder += absoluteFolderPath;
                         int Length = strBasePathOfFolder.Length;
                         string strNameOfFile = strOrgFilePath.Substring(Length - 1, strOrgFilePath.Length - Length + 1);
 

@@ -127,7 +127,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.View
 		}
 		#endregion
 
-		private void DataGridConfigurePortPin_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+		private void DataGridFileMapping_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
 		{
 
 		}

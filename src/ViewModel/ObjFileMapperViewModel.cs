@@ -122,9 +122,9 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.ViewModel
             // that a user change triggers resolution across all items.
             foreach (var kvp in ObjectFileToDiskFileMapper)
             {
-                ObjFileMapperItemViewModel _objItem = new ObjFileMapperItemViewModel(kvp.Value);
-                _objItem.FilePathUpdated += ResolveMissingFiles;
-                ObjFileMapperViewItemModels.Add(_objItem);
+                ObjFileMapperItemViewModel itemViewModel = new ObjFileMapperItemViewModel(kvp.Value);
+                itemViewModel.FilePathUpdated += ResolveMissingFiles;
+                ObjFileMapperViewItemModels.Add(itemViewModel);
             }
         }
 
@@ -135,17 +135,17 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.ViewModel
         /// </summary>
         private void ResolveMissingFiles(object sender, EventArgs e)
         {
-            ObjFileMapperItemViewModel _fileMapperItem = sender as ObjFileMapperItemViewModel;
+            ObjFileMapperItemViewModel updatedItem = sender as ObjFileMapperItemViewModel;
 
             foreach (ObjFileMapperItemViewModel item in ObjFileMapperViewItemModels)
             {
                 if (item.ShouldRemapFile)
                 {
-                    string aliasDir = Path.GetDirectoryName(_fileMapperItem.OrginalFilePath);
-                    string originalDir = Path.GetDirectoryName(_fileMapperItem.AliasFilePath);
-                    if (originalDir != null && Path.IsPathRooted(originalDir))
+                    string originalDir = Path.GetDirectoryName(updatedItem.OrginalFilePath);
+                    string aliasDir = Path.GetDirectoryName(updatedItem.AliasFilePath);
+                    if (aliasDir != null && Path.IsPathRooted(aliasDir))
                     {
-                        item.ResolveAliasPath(aliasDir, originalDir);
+                        item.ResolveAliasPath(originalDir, aliasDir);
                     }
                 }
             }

@@ -195,7 +195,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.Wizard
 			// AllowedFamilies to 8-bit AVR. An empty path, .elf, .obj or any other extension
 			// leaves AllowedFamilies untouched and returns false.
 			bool selectDevice = false;
-			string[] devceTypes = { ".elf", ".ELF" };
+			string[] elfFiles = { ".elf", ".ELF" };
 			string[] debugFiles = { ".cof", ".d90", ".dbg", ".DBG", ".COF", ".D90" };
 
 			if (!string.IsNullOrEmpty(InputData.ObjectFilePath))
@@ -209,7 +209,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects.Wizard
 					State.AllowedFamilies = DeviceFamily.Families8BitAVR;
 					selectDevice = true;
 				}
-				else if (devceTypes.Contains(fileType))
+				else if (elfFiles.Contains(fileType))
 				{
 					selectDevice = false;
 				}
