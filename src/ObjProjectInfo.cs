@@ -166,17 +166,14 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
                 string absoluteSolutionFilePath = Path.Combine(this.ProjectFolderPath, localRelativePath);
 
-                string aliasFilePath = diskFilePath;
-                var shouldRemapFile = true;
-
                 ObjProjFileMapperInfo objProjFileMapperInfo = new ObjProjFileMapperInfo
                 {
                     RootDirectory = commonRootFolder,
                     RelativeSourceFilePathInProject = localRelativePath,
                     OrginalFilePathRecordedInObjectFile = diskFilePath,
                     AbsoluteSourceFilePathInProject = absoluteSolutionFilePath,
-                    AliasSourceFilePath = aliasFilePath,
-                    ShouldRemapFile = shouldRemapFile,
+                    AliasSourceFilePath = diskFilePath,
+                    ShouldRemapFile = true,
                     IsLinkFile = creationParameters.IsLinkFile
                 };
 

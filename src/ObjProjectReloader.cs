@@ -33,31 +33,31 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 // from the loaded project node, which is gone once it is unloaded.
                 try
                 {
-                    // 1. get Current project File Info
+                    // get Current project File Info
                     CreationParameters creationParameters = GetCurrentProjectInfo();
 
-                    //2. get OBJ file to disk file map
+                    // get OBJ file to disk file map
                     IDictionary<string, ObjProjFileMapperInfo> objFileToDiskFileMapperDictionary = GetCurrentObjectFileToDiskFileMapperDictionary();
                                         
-                    // 101. Stop debugging if run or break mode
+                    // Stop debugging if run or break mode
                     StopDebuggingIfInRunOrBreakMode();
 
-                    // 102. unload current Obj project
+                    // unload current Obj project
                     UnloadFirstProjectInSolution();
 
-                    //3. recreate project
+                    // recreate project
                     ObjProjectsCreator recreator = new ObjProjectsCreator(creationParameters);
                     // The map may be null here; any exception from the recreator is caught below
                     // and reported to the user.
                     recreator.ReCreateObjProject(objFileToDiskFileMapperDictionary);
 
-                    // 103. reload project
+                    // reload project
                     ReloadFirstProjectInSolution();
 
                     // reset tool current instance info for Teltarex ICE information are cached
                     ResetToolInstanceInfo(creationParameters);
 
-                    // 104. start debugging directly
+                    // start debugging directly
                     if (startDebugging)
                     {
                         // Runs last, only after the reloaded project has had its tool settings
@@ -247,7 +247,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                     creationParameters.PreserveEEPROM = node.GetProjectProperty("preserveEEPROM");
                     creationParameters.KeepTimersRunning = node.GetProjectProperty("KeepTimersRunning");
                     creationParameters.OverrideVtor = node.GetProjectProperty("OverrideVtor");
-                    creationParameters.OverrideVtorValue = node.GetProjectProperty("OverrideVtorValue"); ;
+                    creationParameters.OverrideVtorValue = node.GetProjectProperty("OverrideVtorValue");
                     creationParameters.Eraseonlaunchrule = node.GetProjectProperty("eraseonlaunchrule");
                     creationParameters.CacheFlash = node.GetProjectProperty("CacheFlash"); 
                     creationParameters.UncachedRange = node.GetProjectProperty("UncachedRange");

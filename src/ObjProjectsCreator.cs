@@ -529,7 +529,6 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                 // Project folder is Parent\Name\Name and the solution sits in Parent\Name; for
                 // example, with parent C:\p and name X, the project is C:\p\X\X\X.objproj and the
                 // solution is C:\p\X\X plus the solution extension.
-                this._projectInfo.ProjectFolderPath = System.IO.Path.Combine(this.projectCreationParameters.ProjectParentFolderLocation, this.projectCreationParameters.ProjectName, this.projectCreationParameters.ProjectName);
                 string solutionFolderPath = System.IO.Path.Combine(this.projectCreationParameters.ProjectParentFolderLocation, this.projectCreationParameters.ProjectName);
                 this._projectInfo.ProjectFolderPath = System.IO.Path.Combine(solutionFolderPath, this.projectCreationParameters.ProjectName);
                 this._projectInfo.ProjectFilePath = System.IO.Path.Combine(this._projectInfo.ProjectFolderPath, projectFileName);

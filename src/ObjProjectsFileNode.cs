@@ -15,10 +15,10 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
     /// </summary>
     internal class ObjProjectsFileNode : AvrFileNode
     {
-        #region Properties
-        public string _orginalFilePath { get; set; }
+        #region Fields
+        private string _orginalFilePath;
 
-        public string _aliasFilePath { get; set; }
+        private string _aliasFilePath;
         #endregion
 
 

@@ -115,8 +115,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         {
             // The output directory is the project folder plus the active configuration name, e.g.
             // "C:\Proj\App.objproj" with configuration "Debug" gives "C:\Proj\Debug".
-            var directory = Path.Combine(Path.GetDirectoryName(_project.FullName), _project.ConfigurationManager.ActiveConfiguration.ConfigurationName);
-            return directory;
+            return Path.Combine(Path.GetDirectoryName(_project.FullName), _project.ConfigurationManager.ActiveConfiguration.ConfigurationName);
         }
 
         /// <summary>
@@ -131,8 +130,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
             {
                 throw new Exception("It cannot be null, it has to a objproject node");
             }
-            var outputFile = (objproject as ProjectNode).GetProjectProperty("OutputFile");
-            return outputFile;
+            return objproject.GetProjectProperty("OutputFile");
         }
 
         /// <summary>

@@ -319,19 +319,16 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         /// </summary>
         private bool IsDebugFileHashValueChanged()
         {
-            if (this != null)
+            // The name and extension are joined without a separator, so the extension must
+            // carry its dot. For example, "out", "app" and ".elf" give out\app.elf.
+            string debugFile = Path.Combine(GetProjectProperty("OutputDirectory", true), GetProjectProperty("OutputFileName", true) + GetProjectProperty("OutputFileExtension", true));
+            string oldMd5HashValue = GetProjectProperty("MD5HashValue");
+            string newMd5HashValue = ObjProjectUtilities.GetMD5HashValue(debugFile);
+            if (!string.IsNullOrEmpty(newMd5HashValue))
             {
-                // The name and extension are joined without a separator, so the extension must
-                // carry its dot. For example, "out", "app" and ".elf" give out\app.elf.
-                string debugFile = Path.Combine(GetProjectProperty("OutputDirectory", true), GetProjectProperty("OutputFileName", true) + GetProjectProperty("OutputFileExtension", true));
-                string oldMd5HashValue = GetProjectProperty("MD5HashValue");
-                string newMd5HashValue = ObjProjectUtilities.GetMD5HashValue(debugFile);
-                if (!string.IsNullOrEmpty(newMd5HashValue))
+                if (oldMd5HashValue != newMd5HashValue)
                 {
-                    if (oldMd5HashValue != newMd5HashValue)
-                    {
-                        return true;
-                    }
+                    return true;
                 }
             }
             return false;
