@@ -22,14 +22,14 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
 
         public IList<OutputNavigationViewData> GetOutputFiles()
         {
-            List<OutputNavigationViewData> nvd = new List<OutputNavigationViewData>();
+            List<OutputNavigationViewData> outputFiles = new List<OutputNavigationViewData>();
 
             // OutputFile and OutputDirectory should be set before this is called, otherwise the
             // entry holds nulls.
-            OutputNavigationViewData ovd = new OutputNavigationViewData { File = OutputFile };
-            ovd.AbsolutePath = OutputDirectory;
-            nvd.Add(ovd);
-            return nvd;
+            OutputNavigationViewData outputFile = new OutputNavigationViewData { File = OutputFile };
+            outputFile.AbsolutePath = OutputDirectory;
+            outputFiles.Add(outputFile);
+            return outputFiles;
         }
 
         public string OutputDirectory

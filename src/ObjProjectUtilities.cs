@@ -28,7 +28,7 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
         /// </summary>
         public static SourceTree ConstructSourceTree(IList<string> projectFiles)
         {
-            var lstRelativeFoldersNames = new List<string>();
+            List<string> lstRelativeFoldersNames;
             var rootDir = GetRootDirectory(projectFiles);
             var lstRelativeFileNames = GetRelativeFileAndFolderNames(projectFiles, rootDir, out lstRelativeFoldersNames);
             var lstChildSourceNodes = new List<SourceNode>();
@@ -153,7 +153,6 @@ namespace Teltarex.VsIde.AvrStudio.Project.ObjProjects
                     }
                 }
             }
-            return;
         }
 
         /// <summary>
